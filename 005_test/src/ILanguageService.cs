@@ -1,0 +1,10 @@
+namespace test
+{
+    public interface ILanguageService
+    {
+        
+
+        void SetLanguage(string LanguageString);
+        void LoadStringResource(string locale);
+    }
+}

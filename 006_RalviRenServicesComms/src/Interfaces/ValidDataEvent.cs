@@ -1,0 +1,11 @@
+/*
+ * Prism event without payload; subscribers receive only the fact it fired.
+ */
+using Prism.Events;
+
+namespace RalviRen.Services.Comms.Interfaces
+{
+    public class ValidDataEvent : PubSubEvent
+    {
+    }
+}

@@ -1,0 +1,39 @@
+/*
+ * Main window code-behind that pushes each PasswordBox's SecurePassword to the DataContext's
+ * NewPassword or ConfirmPassword whenever its text changes, and skips this while no DataContext is
+ * set.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+namespace UserManagement.Views
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+
+       private void pwdChangedEvent(object sender, RoutedEventArgs e)
+        {
+
+            if (DataContext != null)
+                ((dynamic)DataContext).NewPassword = ((PasswordBox)sender).SecurePassword;
+
+        }
+
+        /// <summary>
+        /// This handler is separate from the first box's handler so that each SecureString lands in
+        /// its own property.
+        /// </summary>
+        private void pwdChangedConfirmEvent(object sender, RoutedEventArgs e)
+        {
+            if (DataContext != null)
+                ((dynamic)DataContext).ConfirmPassword = ((PasswordBox)sender).SecurePassword;
+        }
+    }
+}
