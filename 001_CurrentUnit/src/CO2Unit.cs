@@ -1,3 +1,4 @@
+using static CurrentUnit.CurrentUnit;
 using Prism.Mvvm;
 using System.Collections.ObjectModel;
 

@@ -1,3 +1,4 @@
+using static CurrentUnit.CurrentUnit;
 using System.Collections.ObjectModel;
 
 namespace CurrentUnit

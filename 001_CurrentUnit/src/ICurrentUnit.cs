@@ -1,3 +1,4 @@
+using static CurrentUnit.CurrentUnit;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;

@@ -234,6 +234,7 @@ namespace RalviRen.Services.xmlParser
                 foreach (XmlNode eepromentry in list)
                 {
                     _fault = eepromentry.SelectSingleNode("val");
+                    flinfo = new Unit.eepromInfo();
                     flinfo.Name = _fault.Attributes["Name"].InnerText;
                     flinfo.MemoryAddress = _fault.Attributes["MemoryAddress"].InnerText;
                     flinfo.TypeInfo = _fault.Attributes["Type"].InnerText;

@@ -16,6 +16,7 @@ using System.Windows.Media.Imaging;
 
 using System.Windows.Media;
 using CurrentUnit;
+using RalviRen.Events;
 
 namespace UnitDisplay.ViewModels
 {

@@ -7,7 +7,7 @@
  * an event, and setUnitDisplayError places text in the bound ErrorMessage.
  */
 using CurrentUnit;
-using RalviRen.Services.Communication.Commands;
+using static RalviRen.Services.Communication.Commands;
 using RalviRen.Services.Unit;
 using RalviRen.Services.Communication;
 using Prism.Events;

@@ -26,13 +26,13 @@ namespace UserManagement.Views
         private void pwdChangedEvent(object sender, RoutedEventArgs e)
         {
             if (DataContext != null)
-                ((dynamic)this.DataContext).NewPassword = ((PasswordBox)sender).SecurePassword;
+                ((dynamic)this.DataContext).NewPassword = ((System.Windows.Controls.PasswordBox)sender).SecurePassword;
         }
 
         private void pwdChangedConfirmEvent(object sender, RoutedEventArgs e)
         {
             if (DataContext != null)
-                ((dynamic)DataContext).ConfirmPassword = ((PasswordBox)sender).SecurePassword;
+                ((dynamic)DataContext).ConfirmPassword = ((System.Windows.Controls.PasswordBox)sender).SecurePassword;
         }
 
         private void SetUSer(string user)

@@ -22,7 +22,7 @@ namespace UserManagement.Views
         {
 
             if (DataContext != null)
-                ((dynamic)DataContext).NewPassword = ((PasswordBox)sender).SecurePassword;
+                ((dynamic)DataContext).NewPassword = ((System.Windows.Controls.PasswordBox)sender).SecurePassword;
 
         }
 
@@ -33,7 +33,7 @@ namespace UserManagement.Views
         private void pwdChangedConfirmEvent(object sender, RoutedEventArgs e)
         {
             if (DataContext != null)
-                ((dynamic)DataContext).ConfirmPassword = ((PasswordBox)sender).SecurePassword;
+                ((dynamic)DataContext).ConfirmPassword = ((System.Windows.Controls.PasswordBox)sender).SecurePassword;
         }
     }
 }

@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace MessageBox.Views
+{
+    public partial class ConnectDevicePopUpView : Window
+    {
+        public ConnectDevicePopUpView()
+        {
+            InitializeComponent();
+        }
+    }
+}

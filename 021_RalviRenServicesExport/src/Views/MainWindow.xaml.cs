@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace RalviRen.Services.Export.Views
+{
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
