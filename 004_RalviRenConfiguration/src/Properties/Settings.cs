@@ -1,6 +1,7 @@
 /*
  * The program's user-scoped settings (what ConfigDatabaseRepo reads and saves), in the form the
- * settings designer generates, with defaults that let a first start work.
+ * settings designer generates, with defaults that let a first start work, and the application-scoped
+ * UpdateBucket: the URL of the update bucket (empty: no update check), set in the exe's .config.
  */
 namespace RalviRen.Configuration.Properties
 {
@@ -100,6 +101,13 @@ namespace RalviRen.Configuration.Properties
         {
             get { return ((string)(this["ExportFileTypes"])); }
             set { this["ExportFileTypes"] = value; }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(@"")]
+        public string UpdateBucket
+        {
+            get { return ((string)(this["UpdateBucket"])); }
         }
     }
 }
