@@ -1,0 +1,55 @@
+/*
+ * View model for the upgrade popup: the newest version in the update bucket; Update downloads and
+ * starts its installer, Skip this version saves it so the start no longer offers it (the value
+ * MainWindowViewModel compares with SkipUpdate), Close only closes. Each publishes the close event.
+ */
+using Prism.Commands;
+using Prism.Events;
+using Prism.Mvvm;
+using RalviRen.Configuration.Models;
+using RalviRen.Events;
+using RalviRen.Services.Logger;
+using RalviRen.UpDateService;
+using System.Windows.Input;
+
+namespace MessageBox.ViewModels
+{
+    public class UpgradeAvailableViewModel : BindableBase
+    {
+        public IEventAggregator ea;
+
+        public string Version { get; }
+
+        public ICommand updateBtn { get; set; }
+        public ICommand skipBtn { get; set; }
+        public ICommand closebtn { get; set; }
+
+        public UpgradeAvailableViewModel(IEventAggregator earef, IConfigDatabaseRepo databaseref, ILogger logref)
+        {
+            ea = earef;
+            using (UpdateService U = new UpdateService(logref))
+            {
+                Version = U.GetLatestDownloadableVersion().ToString();
+            }
+            updateBtn = new DelegateCommand(() =>
+            {
+                using (UpdateService U = new UpdateService(logref))
+                {
+                    U.RunUpdate();
+                }
+                close();
+            });
+            skipBtn = new DelegateCommand(() =>
+            {
+                databaseref.UpdateConfiguration(0, "", "", "", Version, "");
+                close();
+            });
+            closebtn = new DelegateCommand(close);
+        }
+
+        private void close()
+        {
+            ea.GetEvent<closeUpgradeAvailableEvent>().Publish();
+        }
+    }
+}
