@@ -14,10 +14,10 @@ namespace RalviRen.Configuration.ViewModels
 {
     public class UserConfigViewModel : BindableBase
     {
-        private List<string> availableUsers = new List<string>();
+        private List<string> availableUsers = new List<string> { "Level1", "Level2", "Level3" };
         public List<string> AvailableUsers 
         { 
-            get; set; 
+            get => availableUsers; set => availableUsers = value; 
         }
         private int userSelectedItem = 0;
         public int UserSelectedItem

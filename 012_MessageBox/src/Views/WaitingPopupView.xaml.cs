@@ -1,6 +1,6 @@
 /*
- * Code-behind whose constructor loads the WaitingPopupView window's XAML layout, which declares no
- * content.
+ * Code-behind whose constructor loads the WaitingPopupView window's XAML layout, which shows the
+ * view model's Message.
  */
 using System.Windows;
 
