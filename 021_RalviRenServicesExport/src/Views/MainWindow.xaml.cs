@@ -7,6 +7,8 @@ namespace RalviRen.Services.Export.Views
         public MainWindow()
         {
             InitializeComponent();
+            // The windows manager shows and hides this one window: closing it only hides it.
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
         }
     }
 }
