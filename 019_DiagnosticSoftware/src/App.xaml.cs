@@ -46,6 +46,7 @@ namespace Diagnostic_Software
             container.RegisterSingleton<ILanguageService, LanguageService>();
             container.RegisterSingleton<IWindowsManager, WindowsManager>();
             container.RegisterType<IUnit, Unit>();
+            container.RegisterSingleton<MessageBox.ViewModels.ExportCompleteViewModel>();
             ViewModelLocationProvider.SetDefaultViewModelFactory(t => container.Resolve(t));
 
             container.Resolve<ICommsService>().useMockData =

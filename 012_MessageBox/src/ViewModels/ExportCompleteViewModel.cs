@@ -1,6 +1,8 @@
 /*
  * Backs the export-complete popup: the text that SetExportCompleteEvent carries (the files
- * written) and OK, which publishes closeExportCompleteEvent.
+ * written) and OK, which publishes closeExportCompleteEvent. The start registers it as a
+ * singleton: the windows manager publishes the text before it creates each new popup, whose view
+ * is then autowired to this same view model.
  */
 using System.Windows.Input;
 using Prism.Commands;
@@ -12,19 +14,11 @@ namespace MessageBox.ViewModels
 {
     public class ExportCompleteViewModel : BindableBase
     {
-        /// <summary>
-        /// The windows manager publishes SetExportCompleteEvent and only then creates the new
-        /// popup, whose view model (a new one from the container) subscribes too late. The view
-        /// model of the popup it replaces, still held by the windows manager, receives the text;
-        /// it is kept here, where the new view model starts from it.
-        /// </summary>
-        private static string lastMessage = "";
-
         private IEventAggregator ea;
 
         public ICommand okBtn { get; set; }
 
-        private string message = lastMessage;
+        private string message = "";
         public string Message
         {
             get { return message; }
@@ -40,7 +34,6 @@ namespace MessageBox.ViewModels
 
         private void SetMessage(string text)
         {
-            lastMessage = text;
             Message = text;
         }
     }
