@@ -200,6 +200,7 @@ namespace Diagnostic_Software.ViewModels
         private void ShowResults()
         {
             SwitchView("UnitView");
+            EventAggregator.GetEvent<DataUpdateEvent>().Publish();
         }
         private void pinChanged(object sender ,EventArgs  arg)
         {
