@@ -312,7 +312,15 @@ namespace RalviRen.Services.WindowsManager
 
         private void ShowError(string fontColour)
         {
-
+            if (messageBoxVM.Visibility != Visibility.Visible)
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    messageBoxVM.Owner = Application.Current.MainWindow;
+                    messageBoxVM.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    messageBoxVM.ShowDialog();
+                }));
+            }
         }
 
         private void showGenericError(string message)
