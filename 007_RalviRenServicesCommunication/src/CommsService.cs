@@ -25,7 +25,7 @@ namespace RalviRen.Services.Communication
         public bool CmdInProgress { get; set; } = true;
         public bool DeviceReadComplete { get; set; }
         public Visibility ShowTimeout { get; set; } = Visibility.Hidden;
-        public SerialPort SelectedPort { get; set; } = new SerialPort() { ReadTimeout = 3000 };
+        public SerialPort SelectedPort { get; set; } = new SerialPort() { ReadTimeout = 10000 };
 
         private readonly IEventAggregator ea;
         private readonly ILogger log;
