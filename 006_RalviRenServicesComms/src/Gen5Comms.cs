@@ -67,7 +67,7 @@ namespace RalviRen.Services.Comms
         private byte[] ReadMock(RalviRen.Services.Unit.Unit map)
         {
             string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Library", "MockData", map.reference_node.Value + ".txt");
-            return File.ReadAllText(path).Trim().Split('-').Select(h => Convert.ToByte(h, 16)).ToArray();
+            return Conversion.ParseImage(File.ReadAllText(path));
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace RalviRen.Services.Comms
             var port = comms.SelectedPort;
             port.BaudRate = int.Parse(map.Baud.Value);
             port.ReadTimeout = 3000;
-            port.Open();
+            if (!port.IsOpen) port.Open();
             try
             {
                 Action<byte[]> write = b => port.Write(b, 0, b.Length);

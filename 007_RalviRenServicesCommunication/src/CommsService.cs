@@ -181,8 +181,6 @@ namespace RalviRen.Services.Communication
                 DeviceReadComplete = true;
                 CloseReadPopups();
                 ea.GetEvent<TestCompleteEvent>().Publish();
-                // The unit screen is created by TestCompleteEvent, after the test summary refreshed.
-                ea.GetEvent<DataUpdateEvent>().Publish();
             }
             catch (Exception ex)
             {
