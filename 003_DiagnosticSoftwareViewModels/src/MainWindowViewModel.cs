@@ -149,6 +149,7 @@ namespace Diagnostic_Software.ViewModels
             EventAggregator.GetEvent<UnitShowCloseEvent>().Subscribe(() => starttimer());
             EventAggregator.GetEvent<UnitShowCloseEvent>().Subscribe(() => showHomeScreen());
             EventAggregator.GetEvent<CloseConfigWindow>().Subscribe(() => showHomeScreen());
+            EventAggregator.GetEvent<CloseConfigWindow>().Subscribe(() => SwitchView("HomeScreen"));
             EventAggregator.GetEvent<connectEvent>().Subscribe(() => connection());
             EventAggregator.GetEvent<UnitShowCloseEvent>().Subscribe(() => SwitchView("HomeScreen"));
 

@@ -78,7 +78,6 @@ namespace RalviRen.Services.Comms
             var c = new Gen5Commands();
             var port = comms.SelectedPort;
             port.BaudRate = int.Parse(map.Baud.Value);
-            port.ReadTimeout = 3000;
             if (!port.IsOpen) port.Open();
             try
             {

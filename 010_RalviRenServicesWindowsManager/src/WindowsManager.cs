@@ -278,7 +278,6 @@ namespace RalviRen.Services.WindowsManager
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 connectInstructions.Visibility = Visibility.Hidden;
-                connectInstructions.Close();
             }));
         }
 
