@@ -144,13 +144,7 @@ namespace RalviRen.Services.Comms.Classes
         /// </summary>
         static List<DateTime> Times(byte[] image, List<Unit.eepromInfo> slots, DateTime manuf)
         {
-            var times = new List<DateTime>();
-            foreach (Unit.eepromInfo slot in slots)
-            {
-                uint minutes = Conversion.ReadSlot(image, Conversion.Address(slot.MemoryAddress), slot.SizeInfo, out byte[] unused);
-                if (minutes > 0) times.Add(manuf.AddMinutes(minutes));
-            }
-            return times;
+            return Conversion.ReadStore(image, slots, manuf).Select(slot => slot.time).ToList();
         }
 
         /// <summary>
