@@ -52,7 +52,6 @@ namespace RalviRen.Services.Export.ViewModels
 
             ea.GetEvent<ShowExportEvent>().Subscribe(Refresh);
             ea.GetEvent<DataUpdateEvent>().Subscribe(Refresh);
-            ea.GetEvent<TestCompleteEvent>().Subscribe(Refresh);
             ea.GetEvent<UpdateReportEvent>().Subscribe(UpdateReport);
         }
 
