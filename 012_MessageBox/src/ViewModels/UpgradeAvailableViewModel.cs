@@ -18,7 +18,26 @@ namespace MessageBox.ViewModels
     {
         public IEventAggregator ea;
 
-        public string Version { get; }
+        private readonly ILogger log;
+        private string version;
+        /// <summary>
+        /// Read from the bucket when the popup first shows it: the windows manager also builds a
+        /// popup at the start that is never shown.
+        /// </summary>
+        public string Version
+        {
+            get
+            {
+                if (version == null)
+                {
+                    using (UpdateService U = new UpdateService(log))
+                    {
+                        version = U.GetLatestDownloadableVersion().ToString();
+                    }
+                }
+                return version;
+            }
+        }
 
         public ICommand updateBtn { get; set; }
         public ICommand skipBtn { get; set; }
@@ -27,10 +46,7 @@ namespace MessageBox.ViewModels
         public UpgradeAvailableViewModel(IEventAggregator earef, IConfigDatabaseRepo databaseref, ILogger logref)
         {
             ea = earef;
-            using (UpdateService U = new UpdateService(logref))
-            {
-                Version = U.GetLatestDownloadableVersion().ToString();
-            }
+            log = logref;
             updateBtn = new DelegateCommand(() =>
             {
                 using (UpdateService U = new UpdateService(logref))
