@@ -48,7 +48,7 @@ namespace DiagnosticSoftware.Tests
             File.Copy(Path.Combine(Library, "P0230.xml"), Path.Combine(folder, "P0230.xml"));
             var units = new SupportedUnits();
             new xmlParser(new ConfigDatabaseRepo(), new TestLog(), null, units) { Path = folder }.LoadSupportedUnits();
-            var image = File.ReadAllText(Path.Combine(Library, "MockData", "P0230.txt")).Split('-').Select(h => Convert.ToByte(h, 16)).ToArray();
+            var image = RalviRen.Services.Communication.Conversion.ReadMockImage(Library, "P0230");
             var results = new Gen5Results();
 
             Gen5Protocol.Decode(image, units.SupportedUnit["P0230"], results);

@@ -50,7 +50,7 @@ namespace DiagnosticSoftware.Tests
         {
             foreach (var unit in Load().Values.Where(u => u.comms_node.Value != "5"))
             {
-                byte[] image = Conversion.ParseImage(File.ReadAllText(Path.Combine(Folder, "MockData", unit.reference_node.Value + ".txt")));
+                byte[] image = Conversion.ReadMockImage(Folder, unit.reference_node.Value);
                 DateTime production = Conversion.Production(image, unit);
                 var index = unit.MemoryMap.Single(m => m.Name == "FaultIndex");
                 int current = int.Parse(Conversion.ReadValue(image, Conversion.Address(index.MemoryAddress), index.Size, "uint", production));

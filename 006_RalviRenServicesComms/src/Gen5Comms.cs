@@ -1,4 +1,5 @@
 using Prism.Events;
+using RalviRen.Configuration.Models;
 using RalviRen.Events;
 using RalviRen.Services.Communication;
 using RalviRen.Services.Comms.Classes;
@@ -6,8 +7,6 @@ using RalviRen.Services.Comms.Interfaces;
 using RalviRen.Services.Logger;
 using CurrentUnit;
 using System;
-using System.IO;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 
@@ -23,14 +22,16 @@ namespace RalviRen.Services.Comms
         private readonly ICurrentUnit cu;
         private readonly IGen5Results gen5results;
         private readonly ILogger log;
+        private readonly IConfigDatabaseRepo config;
 
-        public Gen5Comms(IEventAggregator earef, ICommsService commsref, ICurrentUnit curef, IGen5Results gen5resultsref, ILogger logref)
+        public Gen5Comms(IEventAggregator earef, ICommsService commsref, ICurrentUnit curef, IGen5Results gen5resultsref, ILogger logref, IConfigDatabaseRepo configref)
         {
             ea = earef;
             comms = commsref;
             cu = curef;
             gen5results = gen5resultsref;
             log = logref;
+            config = configref;
             ea.GetEvent<GetDataEvent>().Subscribe(GetData);
         }
 
@@ -43,7 +44,7 @@ namespace RalviRen.Services.Comms
             var map = cu.CurrentUnitMap;
             if (map.comms_node.InnerText != "5") return;
             ea.GetEvent<showwaitingevent>().Publish(Application.Current.Resources["ReadingUnit"].ToString());
-            Task.Run(() => comms.useMockData ? ReadMock(map) : ReadUnit(map)).ContinueWith(read =>
+            Task.Run(() => comms.useMockData ? Conversion.ReadMockImage(config.LibraryPath, map.reference_node.Value) : ReadUnit(map)).ContinueWith(read =>
                 Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
                     try
@@ -59,15 +60,6 @@ namespace RalviRen.Services.Comms
                         Failed(ex);
                     }
                 })));
-        }
-
-        /// <summary>
-        /// The mock image, Library\MockData\ + the model's Reference + .txt: hex pairs separated by '-'.
-        /// </summary>
-        private byte[] ReadMock(RalviRen.Services.Unit.Unit map)
-        {
-            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Library", "MockData", map.reference_node.Value + ".txt");
-            return Conversion.ParseImage(File.ReadAllText(path));
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.IO.Ports;
 using System.Linq;
 using System.Threading.Tasks;
@@ -133,7 +132,7 @@ namespace RalviRen.Services.Communication
             try
             {
                 byte[] image = useMockData
-                    ? Conversion.ParseImage(File.ReadAllText(Path.Combine(config.LibraryPath, "MockData", cu.CurrentUnitMap.reference_node.Value + ".txt")))
+                    ? Conversion.ReadMockImage(config.LibraryPath, cu.CurrentUnitMap.reference_node.Value)
                     : ReadEEPROM();
                 Application.Current.Dispatcher.BeginInvoke(new Action(() => ReadComplete(image)));
             }

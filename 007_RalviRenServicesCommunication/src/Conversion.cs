@@ -280,10 +280,12 @@ namespace RalviRen.Services.Communication
         }
 
         /// <summary>
-        /// A mock image: the bytes as hex pairs separated by '-', as BitConverter writes them.
+        /// The mock image of a model, MockData\<Reference>.txt in the library folder: the bytes as
+        /// hex pairs separated by '-', as BitConverter writes them.
         /// </summary>
-        public static byte[] ParseImage(string text)
+        public static byte[] ReadMockImage(string libraryPath, string reference)
         {
+            string text = System.IO.File.ReadAllText(System.IO.Path.Combine(libraryPath, "MockData", reference + ".txt"));
             return text.Trim().Split('-').Select(pair => Convert.ToByte(pair, 16)).ToArray();
         }
 
