@@ -74,7 +74,8 @@ namespace RalviRen.Services.Export.ViewModels
                     .Select(x => new AlarmEvents { time = x.timestampdt, value = (x.Name + " " + x.units).Trim() }));
                 foreach (FaultEvent fe in cu.Faultevents)
                 {
-                    report.Faults.AddRange(fe.errors.Select(e => new KeyValuePair<string, string>(fe.time, cu.GetFaultText(report.Model, e.code))));
+                    // Models that GetFaultText has no case for (ST-625) keep the fault name from the XML.
+                    report.Faults.AddRange(fe.errors.Select(e => new KeyValuePair<string, string>(fe.time, cu.GetFaultText(report.Model, e.code) == "" ? e.text : cu.GetFaultText(report.Model, e.code))));
                 }
                 // The smoke adaptor's hour slots (comms "4") are faults when named other than "No Fault".
                 var hours = new[] { cu.smokeAdaptor.LowBatteryHours, cu.smokeAdaptor.degradedChamberhours, cu.smokeAdaptor.CalibrationRepairHours, cu.smokeAdaptor.LostCalibrationHours };

@@ -7,6 +7,8 @@ namespace MessageBox.Views
         public GenericErrorView()
         {
             InitializeComponent();
+            // The windows manager shows and hides this one window: closing it only hides it.
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
         }
     }
 }

@@ -10,6 +10,8 @@ namespace MessageBox.Views
         public MainWindow()
         {
             InitializeComponent();
+            // The windows manager shows and hides this one window: closing it only hides it.
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
         }
     }
 }

@@ -11,6 +11,8 @@ namespace MessageBox.Views
         public WaitingPopupView()
         {
             InitializeComponent();
+            // The windows manager shows and hides this one window, which the user may not close.
+            Closing += (s, e) => e.Cancel = true;
         }
     }
 }

@@ -125,7 +125,9 @@ namespace UnitDisplay.ViewModels
 
                 // No separator is added between the two parts, so ReportPath must end with one.
                 // For example, tier "2" opens ReportPath + "Diagnostic Files (Level 2)", and any
-                // tier other than 1 or 2 opens ReportPath itself.
+                // tier other than 1 or 2 opens ReportPath itself. The folder is made first, as nothing
+                // else makes it before a report is saved.
+                System.IO.Directory.CreateDirectory(configrepo.ReportPath + subdir);
                 Process.Start("explorer.exe", configrepo.ReportPath + subdir);
             });
         }

@@ -219,8 +219,8 @@ namespace UnitDisplay.ViewModels
 
         void SetTierDisplayHistoricalFaults()
         {
-            // A fresh collection is built on every call. A tier other than "1" or "2" leaves it
-            // empty.
+            // A fresh collection is built on every call. Tier "3" is shown as tier "2"; any other
+            // tier leaves it empty.
             Faultlist = new ObservableCollection<CurrentUnit.CurrentUnit.DisplayItem>();
             foreach (var fault in cu.DataListHistoricalFaults)
             {
@@ -242,10 +242,10 @@ namespace UnitDisplay.ViewModels
                        
                    
                 }
-                else if (cuser.Tier == "2")
+                else if (cuser.Tier == "2" || cuser.Tier == "3")
                 { 
                         newfault.Name = fault.ErrorString.PadRight(40);
-                        // Tier 2 gets every fault unfiltered, with the error string repeated as
+                        // Tiers 2 and 3 get every fault unfiltered, with the error string repeated as
                         // contents.
                         newfault.contents = fault.ErrorString;
                         Faultlist.Add(newfault);

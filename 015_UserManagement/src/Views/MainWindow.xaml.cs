@@ -16,6 +16,8 @@ namespace UserManagement.Views
         public MainWindow()
         {
             InitializeComponent();
+            // The windows manager shows and hides this one window: closing it only hides it.
+            Closing += (s, e) => { e.Cancel = true; Hide(); };
         }
 
        private void pwdChangedEvent(object sender, RoutedEventArgs e)
