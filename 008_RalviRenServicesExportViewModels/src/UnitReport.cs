@@ -75,7 +75,11 @@ namespace RalviRen.Services.Export.ViewModels
                 foreach (FaultEvent fe in cu.Faultevents)
                 {
                     // Models that GetFaultText has no case for (ST-625) keep the fault name from the XML.
-                    report.Faults.AddRange(fe.errors.Select(e => new KeyValuePair<string, string>(fe.time, cu.GetFaultText(report.Model, e.code) == "" ? e.text : cu.GetFaultText(report.Model, e.code))));
+                    report.Faults.AddRange(fe.errors.Select(e =>
+                    {
+                        string text = cu.GetFaultText(report.Model, e.code);
+                        return new KeyValuePair<string, string>(fe.time, text == "" ? e.text : text);
+                    }));
                 }
                 // The smoke adaptor's hour slots (comms "4") are faults when named other than "No Fault".
                 var hours = new[] { cu.smokeAdaptor.LowBatteryHours, cu.smokeAdaptor.degradedChamberhours, cu.smokeAdaptor.CalibrationRepairHours, cu.smokeAdaptor.LostCalibrationHours };
