@@ -38,6 +38,8 @@ namespace DiagnosticSoftware.Tests
 
             Assert.Throws<InvalidDataException>(() => Gen5Protocol.Send(new commandInfo { command = 3 }, b => { }, () => 0x15));
             Assert.Throws<InvalidDataException>(() => Gen5Protocol.Send(new commandInfo { command = 4, response = true }, b => { }, () => 0x15));
+
+            Assert.Equal(new object[] { (byte)3 }, new commandInfo { command = 3 }.Cast<object>());
         }
 
         [Fact]

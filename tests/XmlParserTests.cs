@@ -57,17 +57,39 @@ namespace DiagnosticSoftware.Tests
         }
 
         [Fact]
-        public void AMalformedFileIsLoggedNotThrown()
+        public void AMalformedFileIsLoggedNotThrownAndTheOtherFilesStillLoad()
         {
             var log = new TestLog();
-            var parser = new xmlParser(new ConfigDatabaseRepo(), log, null, new SupportedUnits())
+            var units = new SupportedUnits();
+            var parser = new xmlParser(new ConfigDatabaseRepo(), log, null, units)
             {
-                Path = LibraryWith(("bad.xml", "<uut SA=\"1\""))
+                Path = LibraryWith(("bad.xml", "<uut SA=\"1\""), ("worse.xml", "not xml"), ("good.xml", Model("ST-632", "1")))
             };
 
             parser.LoadSupportedUnits();
 
-            Assert.Contains(log.Errors, e => e.Contains("LoadSupportedUnits"));
+            Assert.Equal(2, log.Errors.Count(e => e.Contains("LoadSupportedUnits")));
+            Assert.Equal("ST-632", units.SupportedUnit.Keys.Single());
+        }
+
+        [Fact]
+        public void AModelLackingBatteryDateRefOrCommsIsNotRegistered()
+        {
+            var log = new TestLog();
+            var units = new SupportedUnits();
+            var parser = new xmlParser(new ConfigDatabaseRepo(), log, null, units)
+            {
+                Path = LibraryWith(
+                    ("nobattery.xml", Model("NO-BATT", "1").Replace(@" Battery=""Lithium""", "")),
+                    ("nodateref.xml", Model("NO-DATE", "1").Replace(@" DateRef=""01/01/2020 00:00:00""", "")),
+                    ("nocomms.xml", Model("NO-COMMS", "1").Replace(@" Comms=""1""", "")),
+                    ("good.xml", Model("CO-9D", "2")))
+            };
+
+            parser.LoadSupportedUnits();
+
+            Assert.Empty(log.Errors);
+            Assert.Equal("CO-9D", units.SupportedUnit.Keys.Single());
         }
     }
 }

@@ -538,7 +538,7 @@ namespace CurrentUnit
         public System.Windows.Media.Imaging.BitmapImage GetImage(string unitType)
         {
             string filepath = $"\\{config.LibraryPath}" + "Images\\";
-            string fileName = "CO-9D Product Front 400x400px.png";
+            string fileName = "CO-9D Product Front 400x400px";
             Uri uriSource;
             BitmapImage bi3 = new BitmapImage();
             RalviRen.Services.Unit.Unit currentUnit = new RalviRen.Services.Unit.Unit();

@@ -358,17 +358,19 @@ namespace Diagnostic_Software.ViewModels
         #region " BarCode"
         private void barcodeEvent(KeyEventArgs e)
         {
+            // each key restarts the one-second timeout, so only a pause clears the buffer
+            timeout.Stop();
             timeout.Start();
             if (e != null)
             {
                 var sc = e.Key;
                 if (sc != System.Windows.Input.Key.Space && sc != System.Windows.Input.Key.Return)
                 {
-                    barCode += sc;
+                    // the digit keys D0-D9 add their digit, not their key name
+                    barCode += sc >= System.Windows.Input.Key.D0 && sc <= System.Windows.Input.Key.D9 ? (sc - System.Windows.Input.Key.D0).ToString() : sc.ToString();
                 }
                 if (barCode.Length >= 16)
                 {
-                    barCode = barCode.Replace("D", "");
                     cu.BatchNo = barCode;
                     RaisePropertyChanged("BatchNo");
                     barCode = string.Empty;
@@ -377,6 +379,7 @@ namespace Diagnostic_Software.ViewModels
         }
         private void timoutTickEvent(object sender, EventArgs args)
         {
+            timeout.Stop();
             barCode = string.Empty;
            
         }

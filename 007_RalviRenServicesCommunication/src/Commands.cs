@@ -44,6 +44,6 @@ namespace RalviRen.Services.Communication
         public const byte CleanCalibration = 0x67;
         public const byte AerosolCalibration = 0x65;
 
-        public const byte FinishCalibration = 0x65;
+        public const byte FinishCalibration = 0x66;
     }
 }

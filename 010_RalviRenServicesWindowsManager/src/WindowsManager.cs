@@ -146,6 +146,7 @@ namespace RalviRen.Services.WindowsManager
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (waitingPopup.Visibility == Visibility.Visible) return; // an earlier show already ran
                     waitingPopup.Owner = Application.Current.MainWindow;
                     waitingPopup.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     waitingPopup.ShowDialog();

@@ -95,31 +95,34 @@ namespace RalviRen.Services.xmlParser
                     {
                         foreach (var item in Files)
                         {
-                            doc.Load(item);
-                            System.Xml.XmlElement root = doc.DocumentElement;
+                            try
+                            {
+                                doc.Load(item);
+                                System.Xml.XmlElement root = doc.DocumentElement;
                            
-                            missing_data = populateRoot(root,out  loaded_file);
-                            XmlNodeList nodes = doc.GetElementsByTagName("fault");
-                            if(loaded_file.comms_node.InnerText=="3")
-                            {
-                                XmlNodeList live_Nodes = doc.GetElementsByTagName("opdata");
-                                XmlNodeList operation_nodes = doc.GetElementsByTagName("livedata");
-                                loaded_file.Opdata = populateUnitInfo(live_Nodes);
-                                loaded_file.LiveData = populateUnitInfo(operation_nodes);
-                                
-                            }
-                            XmlNodeList eeprom_nodes = doc.GetElementsByTagName("eeprom");
-
-                            foreach (XmlNode f in nodes)
-                            {
-
-                                XmlNodeList _values = f.SelectNodes("val");
-                                foreach (XmlNode v in _values)
+                                missing_data = populateRoot(root,out  loaded_file);
+                                XmlNodeList nodes = doc.GetElementsByTagName("fault");
+                                if(loaded_file.comms_node?.InnerText=="3")
                                 {
-                                    faultId = v.Attributes["ID"].InnerText;
-                                    faultName = v.Attributes["Name"].InnerText;
-                                    loaded_file.Faults.Add(faultId,faultName);
+                                    XmlNodeList live_Nodes = doc.GetElementsByTagName("opdata");
+                                    XmlNodeList operation_nodes = doc.GetElementsByTagName("livedata");
+                                    loaded_file.Opdata = populateUnitInfo(live_Nodes);
+                                    loaded_file.LiveData = populateUnitInfo(operation_nodes);
+                                
+                                }
+                                XmlNodeList eeprom_nodes = doc.GetElementsByTagName("eeprom");
 
+                                foreach (XmlNode f in nodes)
+                                {
+
+                                    XmlNodeList _values = f.SelectNodes("val");
+                                    foreach (XmlNode v in _values)
+                                    {
+                                        faultId = v.Attributes["ID"].InnerText;
+                                        faultName = v.Attributes["Name"].InnerText;
+                                        loaded_file.Faults.Add(faultId,faultName);
+
+                                    }
                                 }
                                 XmlNodeList childeeprom = eeprom_nodes[0].ChildNodes;
 
@@ -163,8 +166,12 @@ namespace RalviRen.Services.xmlParser
 
 
 
+                                if (missing_data == false) supportedUnits.SupportedUnit.Add(loaded_file.reference_node.Value, loaded_file);
                             }
-                            if (missing_data == false) supportedUnits.SupportedUnit.Add(loaded_file.reference_node.Value, loaded_file);
+                            catch (Exception ex)
+                            {
+                                Log.Error("Unable to load " + item + ", xmlparser->LoadSupportedUnits, Exception: " + ex.Message);
+                            }
 
 
                         }
@@ -284,7 +291,6 @@ namespace RalviRen.Services.xmlParser
                     if (root.Attributes["DateRef"] != null)
                     {
                         loadedUnit.Dateref = root.Attributes["DateRef"];
-                        missing_data = false;
                     }
                     else
                     {
@@ -294,7 +300,6 @@ namespace RalviRen.Services.xmlParser
                     if (root.Attributes["Comms"] != null)
                     {
                         loadedUnit.comms_node = root.Attributes["Comms"];
-                        missing_data = false;
                     }
                     else
                     {

@@ -23,7 +23,8 @@ namespace RalviRen.Configuration.Models
             get => Settings.Default.LogPath; 
             set
             {
-                logPath = value; 
+                logPath = value;
+                Settings.Default.LogPath = value; 
             }
         }
         public string ComPort 
@@ -32,6 +33,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 comPort = value;
+                Settings.Default.ComPort = value;
             }
         } 
         public string Language
@@ -40,6 +42,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 language = value;
+                Settings.Default.Language = value;
             }
         }
         public string ReportPath
@@ -48,6 +51,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 reportPath = value;
+                Settings.Default.ReportPath = value;
             }
         }
         public string LibraryPath 
@@ -56,6 +60,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 libraryPath = value;
+                Settings.Default.LibraryPath = value;
             } 
         }
         public int CurrentTier 
@@ -64,6 +69,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 currentTier = value;
+                Settings.Default.CurrentTier = value;
             }
         }
         public string Tier1Path 
@@ -72,6 +78,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 tier1path = value;
+                Settings.Default.Tier1path = value;
             }
         }
         public string Tier2Path 
@@ -80,6 +87,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 tier2path = value;
+                Settings.Default.Tier2path = value;
             }
         }
         public string Tier3Path
@@ -88,6 +96,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 tier3path = value;
+                Settings.Default.Tier3path = value;
             }
         }
         public string SkipUpdate
@@ -96,6 +105,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 skipUpdate = value;
+                Settings.Default.SkipUpdate = value;
             }
         }
         public string ExportFileTypes
@@ -104,6 +114,7 @@ namespace RalviRen.Configuration.Models
             set
             {
                 exportFileTypes = value;
+                Settings.Default.ExportFileTypes = value;
             }
         }
 

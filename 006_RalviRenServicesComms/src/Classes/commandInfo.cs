@@ -9,7 +9,7 @@ namespace RalviRen.Services.Comms.Classes
         public bool response { get; set; }
         public IEnumerator GetEnumerator()
         {
-            return GetEnumerator();
+            yield return command;
         }
     }
 }

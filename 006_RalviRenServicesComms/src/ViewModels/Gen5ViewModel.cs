@@ -403,8 +403,8 @@ namespace RalviRen.Services.Comms.ViewModels
 
         /// <summary>
         /// Rebuilds every derived value after new device data arrives. If any step throws, the
-        /// remaining steps and notifications are skipped; the catch keeps the exception inside this
-        /// method.
+        /// remaining steps and notifications are skipped; the catch logs the exception and keeps it
+        /// inside this method.
         /// </summary>
         void update()
         {
@@ -469,7 +469,7 @@ namespace RalviRen.Services.Comms.ViewModels
 
                     MergeFaultCodeAndTime(gen5results.faultTImes, gen5results.faultWord);
                     // Assigning a new collection makes the setter raise the change.
-                    functionFlags = new ObservableCollection<FunctionalityFlags>(gen5results.FunctionFlags);
+                    functionFlags = new ObservableCollection<FunctionalityFlags>(gen5results.FunctionFlags ?? new List<FunctionalityFlags>());
                     if (gen5results.selfTestTime != null)
                         gen5results.selfTestTime = gen5results.selfTestTime.OrderByDescending(x => x).ToList<DateTime>();
 
@@ -507,11 +507,16 @@ namespace RalviRen.Services.Comms.ViewModels
                 RaisePropertyChanged("NoCurrentFaults");
                 RaisePropertyChanged("FaultsAvail");
                 RaisePropertyChanged("NoFaults");
-                RaisePropertyChanged("Faultevents");
+                RaisePropertyChanged("FaultEvents");
                 RaisePropertyChanged("HistoricFaults");
                 RaisePropertyChanged("CurrentFault");
-                RaisePropertyChanged("selfTestTime");
-                RaisePropertyChanged("lastActivations");
+                RaisePropertyChanged("Results");
+                RaisePropertyChanged("LastActivation");
+                RaisePropertyChanged("FirstActivation");
+                RaisePropertyChanged("COCFPrim");
+                RaisePropertyChanged("COCFSec");
+                RaisePropertyChanged("COVariance");
+                RaisePropertyChanged("AlarmEvents");
 
                 RaisePropertyChanged("FunctionFlagsText");
                 RaisePropertyChanged("NoFlags");
@@ -522,6 +527,7 @@ namespace RalviRen.Services.Comms.ViewModels
             catch (Exception ex)
             {
                 string temp = ex.Message;
+                log.Error($"Unhandled exception : {ex.InnerException}, {ex.Message}, {ex.StackTrace}");
             }
         }
 
@@ -579,8 +585,8 @@ namespace RalviRen.Services.Comms.ViewModels
 
         /// <summary>
         /// Takes the lowest positive reading and ignores zero and negative entries: "3012", "0",
-        /// "2987" give 2987 and then "2.987V". A non-numeric reading makes int.Parse throw out of
-        /// this method into update's catch.
+        /// "2987" give 2987 and then "2.987V"; with no positive reading it is "0V". A non-numeric
+        /// reading makes int.Parse throw out of this method into update's catch.
         /// </summary>
         void FindMinBatteryLev()
         {
@@ -603,7 +609,7 @@ namespace RalviRen.Services.Comms.ViewModels
             
                 batVoltag = mVolts.ToString() + "V";
 
-            BatteryVoltageLocal = batVoltag.Insert(1, ".");
+            BatteryVoltageLocal = batVoltag.Length > 2 ? batVoltag.Insert(1, ".") : batVoltag;
             
         }
 
@@ -627,12 +633,12 @@ namespace RalviRen.Services.Comms.ViewModels
 
             try
             {
-                // Pads the caller's list in place (gen5results.faultTImes) with "0" until it holds
-                // at least faultIndex entries, so the slot numbered faultIndex is visited by the
-                // loop.
+                // Pads the caller's list in place (gen5results.faultTImes) with empty slots (the
+                // manufacture time) until it holds at least faultIndex entries, so the slot
+                // numbered faultIndex is visited by the loop.
                 while(FaultTimes.Count < int.Parse(gen5results.faultIndex ))
                 {
-                    FaultTimes.Add("0");
+                    FaultTimes.Add(gen5results.dateTimeManuf);
                 }
 
                 if (FaultTimes.Count > 0)
@@ -646,9 +652,9 @@ namespace RalviRen.Services.Comms.ViewModels
                         faultEv = new FaultEvents();
                         faultEv.errors = new List<Classes.errors>();
 
-                        // A slot whose time equals the manufacture timestamp is treated as empty
-                        // and produces no event.
-                        if (inp != gen5results.dateTimeManuf)
+                        // A slot whose time equals the manufacture timestamp, or that has no fault
+                        // word, is treated as empty and produces no event.
+                        if (inp != gen5results.dateTimeManuf && i < FaultCodes.Count)
                         {
 
                             faultEv.time = DateTime.ParseExact(inp, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
@@ -761,7 +767,7 @@ namespace RalviRen.Services.Comms.ViewModels
                 RaisePropertyChanged("NoCurrentFaults");
                 RaisePropertyChanged("FaultsAvail");
                 RaisePropertyChanged("NoFaults");
-                RaisePropertyChanged("Faultevents");
+                RaisePropertyChanged("FaultEvents");
                 RaisePropertyChanged("HistoricFaults");
                 RaisePropertyChanged("CurrentFault");
             }
@@ -897,7 +903,7 @@ namespace RalviRen.Services.Comms.ViewModels
                         // padded to 40 characters for aligned display.
                         faultMap.TryGetValue(number.ToString(), out faultString);
 
-                        faultItem.ErrorString = faultString.PadRight(40);
+                        faultItem.ErrorString = (faultString ?? "").PadRight(40);
                         
                             // Set bits become red items carrying a code. Clear bits become green
                             // items with State false and no code assigned.

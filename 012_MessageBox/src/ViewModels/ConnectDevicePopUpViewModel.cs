@@ -55,9 +55,16 @@ namespace MessageBox.ViewModels
                 CommsService.ScanForDevices("true"); //true - this is an user initiated interaction
 
                 ea.GetEvent<RalviRen.Events.closeConnectPopupEvent>().Publish();
-                ea.GetEvent<RalviRen.Events.ClearDataEvent>().Publish();
-                ea.GetEvent<RalviRen.Events.connectEvent>().Publish();
-                this.RaisePropertyChanged();
+                if (CommsService.OkToProceed)
+                {
+                    ea.GetEvent<RalviRen.Events.ClearDataEvent>().Publish();
+                    ea.GetEvent<RalviRen.Events.connectEvent>().Publish();
+                    this.RaisePropertyChanged();
+                }
+                else
+                {
+                    ea.GetEvent<RalviRen.Events.showCableUnpluggedEvent>().Publish();
+                }
 
             });
         }

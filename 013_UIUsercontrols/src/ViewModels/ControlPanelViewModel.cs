@@ -208,10 +208,12 @@ namespace UIUsercontrols.ViewModels
             if (cfgdatabase.CurrentTier == 1)
             {
                 ShowTier2 = Visibility.Collapsed;
+                ShowTier3 = Visibility.Collapsed;
             }
             else if (cfgdatabase.CurrentTier == 2)
             {
                 ShowTier2 = Visibility.Visible;
+                ShowTier3 = Visibility.Collapsed;
             }
             else if (cfgdatabase.CurrentTier == 3)
             {
@@ -306,8 +308,9 @@ namespace UIUsercontrols.ViewModels
               
                                 
 
-                //update to hide tier 2
+                //update to hide tiers 2 and 3
                 ShowTier2 = Visibility.Collapsed;
+                ShowTier3 = Visibility.Collapsed;
 
                 ea.GetEvent<DataUpdateEvent>().Publish();
 
@@ -330,6 +333,7 @@ namespace UIUsercontrols.ViewModels
 
                 //update to hide and view tiers
                 ShowTier2 = Visibility.Visible;
+                ShowTier3 = Visibility.Collapsed;
 
                 ea.GetEvent<DataUpdateEvent>().Publish();
             });

@@ -556,6 +556,8 @@ namespace UnitDisplay.ViewModels
         {
             // Cleared first, so a fault index that matches no event leaves no current fault shown.
             CurrentFault = null;
+            NoCurrentFaults = Visibility.Visible;
+            CurrentFaultsAvail = Visibility.Collapsed;
             bool anyfaults = false;
 
             // HistoricFaults is only replaced inside this branch. With no events it keeps whatever

@@ -212,9 +212,11 @@ namespace UnitDisplay.ViewModels
 
         void updateTierEvent(string ignore)
         {
-            // Only ShowTier2 is re-raised here. SelfTestVis, SlefTestErrorVis and Tier2Enabled
-            // depend on it but are refreshed only by the next data update.
+            // ShowTier2 and Tier2Enabled are re-raised, and update rebuilds the fault list and the
+            // self-test visibilities for the new tier.
             RaisePropertyChanged("ShowTier2");
+            RaisePropertyChanged("Tier2Enabled");
+            update();
         }
 
         void SetTierDisplayHistoricalFaults()

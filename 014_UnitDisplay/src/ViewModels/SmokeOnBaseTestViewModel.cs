@@ -808,9 +808,8 @@ namespace UnitDisplay.ViewModels
                     CurrentFaults.Add(lostCal);
                 }
             }
-            // Any one fault shows both the general and the current fault sections. When there are
-            // no faults, the else branch only sets the general pair, so NoCurrentFaults and
-            // CurrentFaultsAvail keep whatever values they already had.
+            // Any one fault shows both the general and the current fault sections; with no faults
+            // both show their empty messages.
             if (fault)
             {
                 this.NoFaults = Visibility.Collapsed;
@@ -822,6 +821,8 @@ namespace UnitDisplay.ViewModels
             {
                 this.NoFaults = Visibility.Visible;
                 this.FaultsAvail = Visibility.Collapsed;
+                this.NoCurrentFaults = Visibility.Visible;
+                this.CurrentFaultsAvail = Visibility.Collapsed;
             }
             // Needed because the CurrentFaults setter does not raise its own name, so without this
             // the view would keep showing the list object it already had.

@@ -315,6 +315,7 @@ namespace UnitDisplay.ViewModels
 			}
 			catch (Exception ex)
 			{
+				log.Error(string.Format("TestCompleteViewModel error : {0} {1} {2}", ex.Message, ex.InnerException, ex.StackTrace));
 				ea.GetEvent<CloseTestCompleteEvent>().Publish();
                 ea.GetEvent<ReturnToHomeScreenEvent>().Publish();
                 ea.GetEvent<ShowComPortPopupEvent>().Publish();
@@ -372,10 +373,11 @@ namespace UnitDisplay.ViewModels
 			try
 			{
 				//if the FaultTimes array is shorter than the fault index, the data is mismatched. To avoid
-				//out of bounds exceptions, the FaultTimes array is padded with "0" strings.
+				//out of bounds exceptions, the FaultTimes array is padded with empty slots (the
+				//manufacture time), which the loop skips.
 				while (FaultTimes.Count < int.Parse(gen5results.faultIndex))
                 {
-					FaultTimes.Add("0");
+					FaultTimes.Add(gen5results.dateTimeManuf);
                 }
 				if (FaultTimes.Count > 0)
 				{
@@ -385,15 +387,15 @@ namespace UnitDisplay.ViewModels
 					{
 						fe = new FaultEvents();
 						fe.errors = new List<errors>();
-						// An entry equal to the manufacture time is skipped, but timeindex still
-						// advances, which keeps the later times aligned with their fault words. If
-						// that entry sits at faultIndex, CurrentFault stays null and the result
-						// shows green.
-						if(s != gen5results.dateTimeManuf)
+						// An entry equal to the manufacture time, or one with no fault word, is
+						// skipped, but timeindex still advances, which keeps the later times aligned
+						// with their fault words. If that entry sits at faultIndex, CurrentFault
+						// stays null and the result shows green.
+						if(s != gen5results.dateTimeManuf && timeindex < FaultCodes.Count)
 						{
                             // Times must match the day-first format exactly, for example
-                            // "05/03/2021 14:30:00". Any other text throws and is logged by the
-                            // catch below.
+                            // "05/03/2021 14:30:00". Any other text throws; the catch below logs it
+                            // and hands it on, so the summary closes instead of showing green.
                             fe.time = DateTime.ParseExact(s, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                             ObservableCollection<CurrentUnit.CurrentUnit.FaultItem> faults = ConvertFaultGen5(FaultCodes[timeindex]);
 							foreach (CurrentUnit.CurrentUnit.FaultItem fault in faults)
@@ -452,6 +454,7 @@ namespace UnitDisplay.ViewModels
 			catch (Exception ex)
 			{
 				log.Error(string.Format("Unhandled exception : {0}, {1}, {2}", ex.InnerException, ex.Message, ex.StackTrace));
+				throw;
 			}
 		}
 
@@ -481,9 +484,9 @@ namespace UnitDisplay.ViewModels
 					if (count < bitarray.Count)
 					{
 						// Fault names in the unit map are keyed by the bit position as a decimal
-						// string. The name is padded to a width of 40.
+						// string. The name (empty when the map has none) is padded to a width of 40.
 						Faults.TryGetValue(count.ToString(), out onfault);
-						fi.ErrorString = onfault.PadRight(40);
+						fi.ErrorString = (onfault ?? "").PadRight(40);
 						if (bit == true)
 						{
 							fi.State = true;

@@ -1,6 +1,6 @@
 /*
  * One-way WPF converter whose Convert ignores the bound value and returns Data right-padded with
- * spaces to 30 characters.
+ * spaces to Width characters.
  */
 using System;
 using System.Windows.Data;
@@ -16,9 +16,9 @@ namespace UnitDisplay.Views
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             string val = value as string;
-            // This throws if Data is null, and a Data string of 30 or more characters comes back
+            // This throws if Data is null, and a Data string of Width or more characters comes back
             // unchanged.
-            return Data.PadRight(30);
+            return Data.PadRight(Width);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
