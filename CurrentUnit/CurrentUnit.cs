@@ -19,7 +19,7 @@ namespace CurrentUnit
         private byte[] rawEEPROM;
         private List<EepromData> hexEEPROM;
         private IConfigDatabaseRepo config;
-        private ISupportedUnits unit;
+        private ISupportedUnits supportedUnits;
         public ILogger Log;
 
         // Initialise data containers
@@ -323,7 +323,7 @@ namespace CurrentUnit
         public CurrentUnit(IConfigDatabaseRepo configreporef, ISupportedUnits unitsref, ILogger logref)
         {
             config = configreporef;
-            unit = unitsref;
+            supportedUnits = unitsref;
             Log = logref;
         }
         #endregion
@@ -540,12 +540,12 @@ namespace CurrentUnit
             string filepath = $"\\{config.LibraryPath}" + "Images\\";
             string fileName = "CO-9D Product Front 400x400px";
             Uri uriSource;
-            BitmapImage bi3 = new BitmapImage();
+            BitmapImage bitmap = new BitmapImage();
             RalviRen.Services.Unit.Unit currentUnit = new RalviRen.Services.Unit.Unit();
-            unit.SupportedUnit.TryGetValue(unitType, out currentUnit);
+            supportedUnits.SupportedUnit.TryGetValue(unitType, out currentUnit);
             try
             {
-                List<XmlAttribute> imagepath = unit.SupportedUnit.Where(a => a.Value.name_node.InnerText.Contains(unitType)).Select(b => b.Value.image_node).ToList();
+                List<XmlAttribute> imagepath = supportedUnits.SupportedUnit.Where(a => a.Value.name_node.InnerText.Contains(unitType)).Select(b => b.Value.image_node).ToList();
                 if (currentUnit.image_node.InnerText.Length > 0)
                 {
                     fileName = currentUnit.image_node.InnerText.ToString();
@@ -557,20 +557,20 @@ namespace CurrentUnit
                 if (File.Exists(img))
                 {
                     uriSource = new Uri(Directory.GetCurrentDirectory().ToString() + filepath + fileName + ".png");
-                    bi3 = new BitmapImage(uriSource);
+                    bitmap = new BitmapImage(uriSource);
                 }
                 else
                 {
-                    bi3 = new BitmapImage();
+                    bitmap = new BitmapImage();
                 }
 
 
-                return bi3;
+                return bitmap;
 
             }
             catch
             {
-                return bi3;
+                return bitmap;
             }
         }
 

@@ -34,9 +34,8 @@ namespace Diagnostic_Software.ViewModels
         
         private DispatcherTimer timeout = new DispatcherTimer() { Interval = new TimeSpan(0, 0, 1), };
         private string barCode = "";
-        public int x { get; set; }
         
-        #region ContainerBitmaps
+        #region ContentControl
         private FrameworkElement contentControlView;
         public FrameworkElement ContentControlView { get => contentControlView;
             set
@@ -120,25 +119,25 @@ namespace Diagnostic_Software.ViewModels
            var updateRequired = false;
            var availableVersion = new Version();
              
-            using (UpdateService U = new UpdateService(log))
+            using (UpdateService updateService = new UpdateService(log))
             {
-                if (U.CheckS3BucketForUpdate())
+                if (updateService.CheckS3BucketForUpdate())
                 {
                     //set update Flag to true
                     updateRequired = true;
-                    availableVersion = U.GetLatestDownloadableVersion();
+                    availableVersion = updateService.GetLatestDownloadableVersion();
                 }
-                if (!U.isVersionOK())
+                if (!updateService.isVersionOK())
                 {
                     //install the patch
-                    U.RunUpdate();
+                    updateService.RunUpdate();
                 }
             }
 
 
 
 
-            timer.Tick += pinChanged;
+            timer.Tick += portScanTick;
             timer.Start();
             
             EventAggregator.GetEvent<ShowUnitEvent>().Subscribe(() => { 
@@ -164,12 +163,11 @@ namespace Diagnostic_Software.ViewModels
             timeout.Tick += timoutTickEvent;
             //setup viewmodel
 
-            var a = database;
-            cuser.Tier=a.CurrentTier.ToString();
+            cuser.Tier=database.CurrentTier.ToString();
 
             log.Path = database.LogPath;
             log.Information("started");
-            XmlParser.Path = a.LibraryPath;
+            XmlParser.Path = database.LibraryPath;
 
    
             Language = new LanguageService(database, log,cuser, EventAggregator);
@@ -185,7 +183,7 @@ namespace Diagnostic_Software.ViewModels
             //ViewModelNavigation
             SwitchView("HomeScreen");
             UpdatetoolBar();
-            if (updateRequired && a.SkipUpdate.ToString() != availableVersion.ToString())
+            if (updateRequired && database.SkipUpdate != availableVersion.ToString())
             {
                 EventAggregator.GetEvent<showUpgradeAvailableEvent>().Publish();
             }
@@ -203,7 +201,7 @@ namespace Diagnostic_Software.ViewModels
             SwitchView("UnitView");
             EventAggregator.GetEvent<DataUpdateEvent>().Publish();
         }
-        private void pinChanged(object sender ,EventArgs  arg)
+        private void portScanTick(object sender ,EventArgs  arg)
         {
             EventAggregator.GetEvent<PortScanEvent>().Publish("");
         }
@@ -363,11 +361,11 @@ namespace Diagnostic_Software.ViewModels
             timeout.Start();
             if (e != null)
             {
-                var sc = e.Key;
-                if (sc != System.Windows.Input.Key.Space && sc != System.Windows.Input.Key.Return)
+                var key = e.Key;
+                if (key != System.Windows.Input.Key.Space && key != System.Windows.Input.Key.Return)
                 {
                     // the digit keys D0-D9 add their digit, not their key name
-                    barCode += sc >= System.Windows.Input.Key.D0 && sc <= System.Windows.Input.Key.D9 ? (sc - System.Windows.Input.Key.D0).ToString() : sc.ToString();
+                    barCode += key >= System.Windows.Input.Key.D0 && key <= System.Windows.Input.Key.D9 ? (key - System.Windows.Input.Key.D0).ToString() : key.ToString();
                 }
                 if (barCode.Length >= 16)
                 {
@@ -389,23 +387,16 @@ namespace Diagnostic_Software.ViewModels
         
         string[] GetVersion()
         {
-            // Get the verison and build date
+            // Get the version
             Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-            DateTime buildDate = new DateTime(2000, 1, 1);
-            //add build days
-            buildDate = buildDate.AddDays(version.Build);
-            //add revision doubled
-            buildDate = (buildDate.AddSeconds(version.Revision * 2));
-            string versionString = String.Format("{0} ({1})", version, buildDate);
-            string[] wordssplit = version.ToString().Split('.');
-            return wordssplit;
+            return version.ToString().Split('.');
         }
 
         private void UpdatetoolBar()
         {
-            var root = Application.Current.FindResource("DeviceDiag");
-            var ch = GetVersion();
-            TitleBar = root.ToString() + " " + "Ver" + ": " + ch[0] + "." + ch[1] + "." + ch[2];
+            var title = Application.Current.FindResource("DeviceDiag");
+            var versionParts = GetVersion();
+            TitleBar = title.ToString() + " " + "Ver" + ": " + versionParts[0] + "." + versionParts[1] + "." + versionParts[2];
            
         }
 

@@ -30,9 +30,9 @@ namespace MessageBox.ViewModels
             {
                 if (version == null)
                 {
-                    using (UpdateService U = new UpdateService(log))
+                    using (UpdateService updateService = new UpdateService(log))
                     {
-                        version = U.GetLatestDownloadableVersion().ToString();
+                        version = updateService.GetLatestDownloadableVersion().ToString();
                     }
                 }
                 return version;
@@ -49,9 +49,9 @@ namespace MessageBox.ViewModels
             log = logref;
             updateBtn = new DelegateCommand(() =>
             {
-                using (UpdateService U = new UpdateService(logref))
+                using (UpdateService updateService = new UpdateService(logref))
                 {
-                    U.RunUpdate();
+                    updateService.RunUpdate();
                 }
                 close();
             });

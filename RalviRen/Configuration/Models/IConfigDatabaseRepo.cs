@@ -14,6 +14,6 @@ namespace RalviRen.Configuration.Models
         string SkipUpdate { get; set; }
         string ExportFileTypes { get; set; }
 
-        void UpdateConfiguration(int tier, string language, string repoPath, string comPort, string skipVersionm, string exportFileTypes);
+        void UpdateConfiguration(int tier, string language, string repoPath, string comPort, string skipVersion, string exportFileTypes);
     }
 }

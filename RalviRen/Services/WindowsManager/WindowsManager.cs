@@ -24,9 +24,9 @@ namespace RalviRen.Services.WindowsManager
 
 
 
-        Services.Export.Views.MainWindow ExportVM = new Services.Export.Views.MainWindow();
+        Services.Export.Views.MainWindow exportView = new Services.Export.Views.MainWindow();
         PasswordBox.Views.MainWindow passwdView = new PasswordBox.Views.MainWindow();
-        MessageBox.Views.MainWindow messageBoxVM = new MessageBox.Views.MainWindow();
+        MessageBox.Views.MainWindow messageBoxView = new MessageBox.Views.MainWindow();
         ConnectDevicePopUpView connectDevice = new ConnectDevicePopUpView();
         ConnectInstructionsView connectInstructions = new ConnectInstructionsView();
         CableUnpluggedView cableUnplugged = new CableUnpluggedView();
@@ -111,12 +111,12 @@ namespace RalviRen.Services.WindowsManager
 
         private void openexportwindow()
         {
-            ExportVM.Visibility = Visibility.Visible;
+            exportView.Visibility = Visibility.Visible;
         }
 
         private void HideExportWindow()
         {
-            ExportVM.Visibility = Visibility.Hidden;
+            exportView.Visibility = Visibility.Hidden;
         }
 
 
@@ -126,7 +126,7 @@ namespace RalviRen.Services.WindowsManager
         {
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                messageBoxVM.Visibility = Visibility.Hidden;
+                messageBoxView.Visibility = Visibility.Hidden;
                
             }));
         }
@@ -310,15 +310,15 @@ namespace RalviRen.Services.WindowsManager
         }
 
 
-        private void ShowError(string fontColour)
+        private void ShowError(string message)
         {
-            if (messageBoxVM.Visibility != Visibility.Visible)
+            if (messageBoxView.Visibility != Visibility.Visible)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    messageBoxVM.Owner = Application.Current.MainWindow;
-                    messageBoxVM.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                    messageBoxVM.ShowDialog();
+                    messageBoxView.Owner = Application.Current.MainWindow;
+                    messageBoxView.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    messageBoxView.ShowDialog();
                 }));
             }
         }
@@ -420,8 +420,6 @@ namespace RalviRen.Services.WindowsManager
         MessageBox.Views.ExportFilePathView ExportFilePath = new MessageBox.Views.ExportFilePathView();
         private void tierChange(string level)
         {
-            Configuration.Models.IConfigDatabaseRepo r = Configdb;
-
             if (level == "Level1" || level == "Level2" || level == "Level3")
             {
                 int Tier = 0;
@@ -430,7 +428,7 @@ namespace RalviRen.Services.WindowsManager
                 if (level == "Level3") { Tier = 3; }
 
                 cuser.LoggedIn = true;
-                r.CurrentTier = Tier;
+                Configdb.CurrentTier = Tier;
                 cuser.OperatorName = level;
                 cuser.Tier = Tier.ToString();
                 Configdb.UpdateConfiguration(Tier, "", "", "", "", "");

@@ -104,10 +104,10 @@ namespace RalviRen.Services.xmlParser
                                 XmlNodeList nodes = doc.GetElementsByTagName("fault");
                                 if(loaded_file.comms_node?.InnerText=="3")
                                 {
-                                    XmlNodeList live_Nodes = doc.GetElementsByTagName("opdata");
-                                    XmlNodeList operation_nodes = doc.GetElementsByTagName("livedata");
-                                    loaded_file.Opdata = populateUnitInfo(live_Nodes);
-                                    loaded_file.LiveData = populateUnitInfo(operation_nodes);
+                                    XmlNodeList opdataNodes = doc.GetElementsByTagName("opdata");
+                                    XmlNodeList liveDataNodes = doc.GetElementsByTagName("livedata");
+                                    loaded_file.Opdata = populateUnitInfo(opdataNodes);
+                                    loaded_file.LiveData = populateUnitInfo(liveDataNodes);
                                 
                                 }
                                 XmlNodeList eeprom_nodes = doc.GetElementsByTagName("eeprom");
@@ -229,8 +229,8 @@ namespace RalviRen.Services.xmlParser
         {
             
             List<Unit.eepromInfo> output = new List<Unit.eepromInfo>();
-            Unit.eepromInfo flinfo = new Unit.eepromInfo();
-            XmlNode _fault;
+            Unit.eepromInfo info = new Unit.eepromInfo();
+            XmlNode valNode;
             
             XmlNodeList list = group.ChildNodes;
             XmlNodeList children = list[0].ChildNodes;
@@ -240,15 +240,15 @@ namespace RalviRen.Services.xmlParser
                
                 foreach (XmlNode eepromentry in list)
                 {
-                    _fault = eepromentry.SelectSingleNode("val");
-                    flinfo = new Unit.eepromInfo();
-                    flinfo.Name = _fault.Attributes["Name"].InnerText;
-                    flinfo.MemoryAddress = _fault.Attributes["MemoryAddress"].InnerText;
-                    flinfo.TypeInfo = _fault.Attributes["Type"].InnerText;
-                    flinfo.SizeInfo = Convert.ToInt16( _fault.Attributes["Size"].InnerText);
+                    valNode = eepromentry.SelectSingleNode("val");
+                    info = new Unit.eepromInfo();
+                    info.Name = valNode.Attributes["Name"].InnerText;
+                    info.MemoryAddress = valNode.Attributes["MemoryAddress"].InnerText;
+                    info.TypeInfo = valNode.Attributes["Type"].InnerText;
+                    info.SizeInfo = Convert.ToInt16( valNode.Attributes["Size"].InnerText);
                    
                     
-                    output.Add(flinfo);
+                    output.Add(info);
                 }
                 return output;
 
