@@ -240,7 +240,6 @@ namespace UnitDisplay.ViewModels
 
             set { SetProperty(ref activationHeader, value); }
         }
-        bool b = false;
         private string activationHeader = "";
 
 
@@ -497,7 +496,6 @@ namespace UnitDisplay.ViewModels
         /// </summary>
         private void SetAlarms()
         {
-            var currA = LatestAlarmList.ToList();
 
             LocalAlarms = new List<CurrentUnit.CurrentUnit.DisplayItem>();
 
@@ -695,7 +693,7 @@ namespace UnitDisplay.ViewModels
                 return string.Format("{0} : {1}V", Application.Current.Resources["batt"].ToString(), Cunit.BatteryVoltage);
             }
         }
-        public string COCalibrationText
+        public string ManufacturedDateText
         {
             get
             {
@@ -772,7 +770,6 @@ namespace UnitDisplay.ViewModels
             });
         }
 
-        CurrentUnit.CurrentUnit.LatestAlarm latestAlarmList = new CurrentUnit.CurrentUnit.LatestAlarm();
 
         #endregion
 
@@ -951,7 +948,7 @@ namespace UnitDisplay.ViewModels
             RaisePropertyChanged("FirmwareText");
             RaisePropertyChanged("CurrentCOText");
             RaisePropertyChanged("TemperatureText");
-            RaisePropertyChanged("COCalibrationText");
+            RaisePropertyChanged("ManufacturedDateText");
 
             RaisePropertyChanged("StatusData");
             RaisePropertyChanged("faultlist");

@@ -287,8 +287,6 @@ namespace UnitDisplay.ViewModels
             set { SetProperty(ref faultlist, value); }
         }
         private System.Windows.Threading.DispatcherTimer timeout = new System.Windows.Threading.DispatcherTimer() { Interval = new System.TimeSpan(0, 0, 1) };
-        private string barCode = "";
-        private bool b = false;
         private string _deviceName = "";
         public string DeviceName { get { return _deviceName; } set { _deviceName = value; RaisePropertyChanged("DeviceName"); } }
 
@@ -332,10 +330,10 @@ namespace UnitDisplay.ViewModels
         {
             get
             {
-                string Value = Cunit.BatteryVoltage;
-                if (Value.Length >= 3)
+                string voltage = Cunit.BatteryVoltage;
+                if (voltage.Length >= 3)
                 {
-                    return Value.Substring(0, 1) + "." + Value.Substring(1, Value.Length - 2) + "V";
+                    return voltage.Substring(0, 1) + "." + voltage.Substring(1, voltage.Length - 2) + "V";
                 }
                 else
                 {
@@ -694,21 +692,21 @@ namespace UnitDisplay.ViewModels
             }
             foreach (CurrentUnit.CurrentUnit.FaultItem fault in cunit.CurrentErrorlist)
             {
-                CurrentUnit.CurrentUnit.DisplayItem tester = new CurrentUnit.CurrentUnit.DisplayItem();
+                CurrentUnit.CurrentUnit.DisplayItem item = new CurrentUnit.CurrentUnit.DisplayItem();
                 if (cuser.Tier == "1")
                 {
                     if (Array.Exists(Tier1Alarms, element => element == fault.ErrorString))
                     {
-                        tester.Name = fault.ErrorString;
-                        tester.contents = "";
-                        Faultlist.Add(tester);
+                        item.Name = fault.ErrorString;
+                        item.contents = "";
+                        Faultlist.Add(item);
                     }
                 }
                 else if (cuser.Tier == "2" || cuser.Tier == "3")
                 {
-                    tester.Name = fault.ErrorString;
-                    tester.contents = "";
-                    Faultlist.Add(tester);
+                    item.Name = fault.ErrorString;
+                    item.contents = "";
+                    Faultlist.Add(item);
                 }
             }
             #endregion
@@ -725,8 +723,8 @@ namespace UnitDisplay.ViewModels
         {
             CurrentFault = null;
             // This local is set to true once any event with errors is found, whether current or
-            // historic, and it chooses the panel flags below. It hides the field of the same name.
-            bool noFaults = false;
+            // historic, and it chooses the panel flags below.
+            bool anyFaults = false;
             if (Cunit.Faultevents.Count > 0)
             {
                 // Replaced only when Faultevents has entries; otherwise HistoricFaults keeps the
@@ -751,7 +749,7 @@ namespace UnitDisplay.ViewModels
                         {
                             NoCurrentFaults = Visibility.Collapsed;
                             CurrentFaultsAvail = Visibility.Visible;
-                            noFaults = true;
+                            anyFaults = true;
                         }
                         else
                         {
@@ -768,14 +766,14 @@ namespace UnitDisplay.ViewModels
                                 er1.text = Cunit.GetFaultText(Cunit.CurrentUnitstr.Split(',').First().Split('[').Last(), er1.code);
                             }
                             HistoricFaults.Add(f);
-                            noFaults = true;
+                            anyFaults = true;
                         }
                     }
                     i++;
                 }
             }
 
-            if (!noFaults)
+            if (!anyFaults)
             {
                 NoFaults = Visibility.Visible;
                 FaultsAvail = Visibility.Collapsed;

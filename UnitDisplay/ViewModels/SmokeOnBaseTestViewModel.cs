@@ -106,7 +106,6 @@ namespace UnitDisplay.ViewModels
             }
         }
 
-        bool b = false;
 
         /// <summary>
         /// Exposes the adaptor's live collection without sorting. LocalAlarms holds the sorted copy
@@ -619,8 +618,8 @@ namespace UnitDisplay.ViewModels
             // The hours conversion receives the raw hours plus a type key. The key is taken from
             // the text after the last '[' in the first comma field, the same key used for the
             // device name and the picture.
-            string hrssincecalibrationstr = Cunit.GetHoursSinceCalibrationConversion(smokeData.HoursSinceCalibration, cunit.CurrentUnitstr.Split(',').First().Split('[').Last());
-            HoursSinceCalibrationText = string.Format("{0} : {1}", Application.Current.Resources["HoursSinceCalibration"].ToString(), hrssincecalibrationstr);
+            string hoursSinceCalibration = Cunit.GetHoursSinceCalibrationConversion(smokeData.HoursSinceCalibration, cunit.CurrentUnitstr.Split(',').First().Split('[').Last());
+            HoursSinceCalibrationText = string.Format("{0} : {1}", Application.Current.Resources["HoursSinceCalibration"].ToString(), hoursSinceCalibration);
             TemperatureText = string.Format("{0} : {1}", Application.Current.Resources["Temp"].ToString(), smokeData.Temperature);
 
             // Starts from an empty list so the count check below still works when the adaptor has

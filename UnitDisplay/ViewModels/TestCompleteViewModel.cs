@@ -122,7 +122,6 @@ namespace UnitDisplay.ViewModels
 				// Resets the icon to green, so red from an earlier test does not carry over before
 				// this test's faults are counted.
 				ChangeStatusIcon("Green");
-				var fatalErrors = cu.Co2Type2.StoredFaults.Count;
 				if (cu.CurrentUnitMap.comms_node.InnerText == "4") //revA devices
 				{
 					// faultSummary lives on between tests, so it is zeroed here. Each hour field
@@ -440,7 +439,6 @@ namespace UnitDisplay.ViewModels
 					gen5results.CurrentFault = null;
 					fe.time = DateTime.MinValue;
 					fe.errors.Clear();
-					fe.errors.Clear();
 					gen5results.Faultevents.Add(fe);
 				}
 				// Sorts both lists newest first. CurrentFault keeps its reference and is not
@@ -466,39 +464,35 @@ namespace UnitDisplay.ViewModels
 		/// </summary>
 		public ObservableCollection<CurrentUnit.CurrentUnit.FaultItem> ConvertFaultGen5(byte[] bytearray)
 		{
-			ObservableCollection<CurrentUnit.CurrentUnit.FaultItem> FAULTS = new ObservableCollection<CurrentUnit.CurrentUnit.FaultItem>();
+			ObservableCollection<CurrentUnit.CurrentUnit.FaultItem> faultItems = new ObservableCollection<CurrentUnit.CurrentUnit.FaultItem>();
 			Dictionary<string, string> Faults = cunit.CurrentUnitMap.Faults;
 			IEnumerable<byte> reversearray = bytearray.Reverse();
 			BitArray bitarray = new BitArray(reversearray.ToArray());
-			string code = "";
-			string onfault = "";
+			string faultName = "";
 			int count = 0;
 			try
 			{
 				foreach (bool bit in bitarray)
 				{
 					CurrentUnit.CurrentUnit.FaultItem fi = new CurrentUnit.CurrentUnit.FaultItem();
-					// The position is written as hex and parsed back as hex, so code always equals
-					// the bit position, for example 10 → "A" → 10.
-					code = count.ToString("X");
 					if (count < bitarray.Count)
 					{
 						// Fault names in the unit map are keyed by the bit position as a decimal
 						// string. The name (empty when the map has none) is padded to a width of 40.
-						Faults.TryGetValue(count.ToString(), out onfault);
-						fi.ErrorString = (onfault ?? "").PadRight(40);
+						Faults.TryGetValue(count.ToString(), out faultName);
+						fi.ErrorString = (faultName ?? "").PadRight(40);
 						if (bit == true)
 						{
 							fi.State = true;
-							fi.code = Convert.ToInt32(code, 16);
+							fi.code = count;
 							fi.stateColour = new SolidColorBrush(Colors.Red);
-							FAULTS.Add(fi);
+							faultItems.Add(fi);
 						}
 						else
 						{
 							fi.State = false;
 							fi.stateColour = new SolidColorBrush(Colors.LimeGreen);
-							FAULTS.Add(fi);
+							faultItems.Add(fi);
 						}
 
 					}
@@ -513,7 +507,7 @@ namespace UnitDisplay.ViewModels
 			{
 				log.Error(string.Format("Unhandled exception : {0}, {1}, {2}", ex.InnerException, ex.Message, ex.StackTrace));
 			}
-			return FAULTS;
+			return faultItems;
 		}
 	}
 }

@@ -30,19 +30,19 @@ namespace UnitDisplay.Views
         public TestCompleteView()
         {
             InitializeComponent();
-            this.Loaded += new RoutedEventHandler(MyLoadedRoutedEventHandler);
+            this.Loaded += new RoutedEventHandler(HideSystemMenuOnLoaded);
         }
 
         /// <summary>
         /// This runs on Loaded because by then WindowInteropHelper returns the window's real
         /// handle.
         /// </summary>
-        private void MyLoadedRoutedEventHandler(object sender, System.Windows.RoutedEventArgs e)
+        private void HideSystemMenuOnLoaded(object sender, System.Windows.RoutedEventArgs e)
         {
             var hwnd = new WindowInteropHelper(this).Handle; int dwStyle = GetWindowLong(hwnd, GWL_STYLE);
             //Turn off system menu
             //This means we don't need to deal with overriding close events - no close window 
-            SetWindowLong(hwnd, GWL_STYLE, (int)(dwStyle & ~WS_SYSMENU));
+            SetWindowLong(hwnd, GWL_STYLE, dwStyle & ~WS_SYSMENU);
         }
     }
 }
