@@ -37,7 +37,7 @@ namespace RalviRen.Services.Comms.ViewModels
         /// and update writes derived lists (Faultevents, HistoricFaults, FunctionFlagsText,
         /// CurrentFault) back into it, so other readers of that object see them too.
         /// </summary>
-        ICurrentUser cu;
+        ICurrentUser cuser;
         ICurrentUnit cunit;
         public IGen5Results gen5results;
         IEventAggregator ea;
@@ -48,7 +48,7 @@ namespace RalviRen.Services.Comms.ViewModels
         public ICommand GetEepromCmd { get; set; }
         public ICurrentUser Cuser
         {
-            get { return cu; }
+            get { return cuser; }
         }
 
         #region Visibility Properties
@@ -265,7 +265,7 @@ namespace RalviRen.Services.Comms.ViewModels
 
         public string FirstActivation
         {
-            get { return gen5results.firstActivationTIime.ToString(); }
+            get { return gen5results.firstActivationTIime; }
         }
 
         public List<DateTime> LastActivation
@@ -323,7 +323,7 @@ namespace RalviRen.Services.Comms.ViewModels
         }
         public string AverageCO
         {
-            get { return $"{gen5results.averageCO.ToString()} ppm";}
+            get { return $"{gen5results.averageCO} ppm";}
         }
         /// <summary>
         /// Returns whatever list MergeFaultCodeAndTime last assigned. That method replaces the list
@@ -372,7 +372,7 @@ namespace RalviRen.Services.Comms.ViewModels
             get { return gen5results.dateTimeManuf; }
         }
 
-        public string AlarmEvents
+        public string AlarmEventCount
         {
             get { return gen5results.alarmEventCount; }
         }
@@ -384,7 +384,7 @@ namespace RalviRen.Services.Comms.ViewModels
         {
             log = logref;
             ea = earef;
-            cu = curef;
+            cuser = curef;
             cunit = cunitref;
                 gen5results = gen5resultsref;
                 // With Prism's default subscription options, update runs on the thread that
@@ -419,9 +419,9 @@ namespace RalviRen.Services.Comms.ViewModels
                 else
                     Image = cunit.GetImage(cunit.CurrentUnitstr.Split(new char[] { ',' }).First().Split(new char[] { '[' }).Last());
 
-                ShowTier2 = cu.ShowTier2;
+                ShowTier2 = cuser.ShowTier2;
 
-                ShowTier3 = cu.ShowTier3;
+                ShowTier3 = cuser.ShowTier3;
 
                 RaisePropertyChanged("ShowTier2");
                 RaisePropertyChanged("ShowTier3");
@@ -446,10 +446,10 @@ namespace RalviRen.Services.Comms.ViewModels
                 RaisePropertyChanged("AverageHumid");
                 RaisePropertyChanged("AverageTemp");
 
-                // Sets BatteryVoltageLocal before its change is raised. FindLatestBatteryLev then
+                // Sets MinBatteryVoltage before its change is raised. FindLatestBatteryLev then
                 // supplies the header text.
                 FindMinBatteryLev();
-                RaisePropertyChanged("BatteryVoltageLocal");
+                RaisePropertyChanged("MinBatteryVoltage");
                 RaisePropertyChanged("ShowTier2");
                 RaisePropertyChanged("ShowTier3");
                 
@@ -516,7 +516,7 @@ namespace RalviRen.Services.Comms.ViewModels
                 RaisePropertyChanged("COCFPrim");
                 RaisePropertyChanged("COCFSec");
                 RaisePropertyChanged("COVariance");
-                RaisePropertyChanged("AlarmEvents");
+                RaisePropertyChanged("AlarmEventCount");
 
                 RaisePropertyChanged("FunctionFlagsText");
                 RaisePropertyChanged("NoFlags");
@@ -526,7 +526,6 @@ namespace RalviRen.Services.Comms.ViewModels
             }
             catch (Exception ex)
             {
-                string temp = ex.Message;
                 log.Error($"Unhandled exception : {ex.InnerException}, {ex.Message}, {ex.StackTrace}");
             }
         }
@@ -609,7 +608,7 @@ namespace RalviRen.Services.Comms.ViewModels
             
                 batVoltag = mVolts.ToString() + "V";
 
-            BatteryVoltageLocal = batVoltag.Length > 2 ? batVoltag.Insert(1, ".") : batVoltag;
+            MinBatteryVoltage = batVoltag.Length > 2 ? batVoltag.Insert(1, ".") : batVoltag;
             
         }
 
@@ -619,7 +618,7 @@ namespace RalviRen.Services.Comms.ViewModels
         /// Other slots that have errors go to both Faultevents and HistoricFaults. The current
         /// fault appears in Faultevents only when it has errors, and never in HistoricFaults.
         /// </summary>
-        void MergeFaultCodeAndTime(List<string> FaultTimes, List<byte[]> FaultCodes)
+        void MergeFaultCodeAndTime(List<string> FaultTimes, List<byte[]> FaultWords)
         {
             
             var currentTime = currentdatetime(gen5results.dateTimeManuf, gen5results.currentTime);
@@ -643,25 +642,25 @@ namespace RalviRen.Services.Comms.ViewModels
 
                 if (FaultTimes.Count > 0)
                 {
-                    // j is the 1-based slot number compared with faultIndex. i indexes FaultCodes
+                    // j is the 1-based slot number compared with faultIndex. i indexes FaultWords
                     // and advances on every slot, skipped ones included, so i is always j - 1 and
                     // times stay paired with codes by position.
                     int j = 1;
-                    foreach (string inp in FaultTimes)
+                    foreach (string faultTime in FaultTimes)
                     {
                         faultEv = new FaultEvents();
                         faultEv.errors = new List<Classes.errors>();
 
                         // A slot whose time equals the manufacture timestamp, or that has no fault
                         // word, is treated as empty and produces no event.
-                        if (inp != gen5results.dateTimeManuf && i < FaultCodes.Count)
+                        if (faultTime != gen5results.dateTimeManuf && i < FaultWords.Count)
                         {
 
-                            faultEv.time = DateTime.ParseExact(inp, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                            faultEv.time = DateTime.ParseExact(faultTime, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
                             // Only bits reported as set become errors, each with text looked up by
                             // model key and code.
-                            ObservableCollection<CurrentUnit.CurrentUnit.FaultItem> Faults = ConvertFault(FaultCodes[i]);
+                            ObservableCollection<CurrentUnit.CurrentUnit.FaultItem> Faults = ConvertFault(FaultWords[i]);
 
                             foreach (CurrentUnit.CurrentUnit.FaultItem fault in Faults)
                             {
@@ -722,7 +721,6 @@ namespace RalviRen.Services.Comms.ViewModels
                     gen5results.CurrentFault = null;
                     faultEv.time = DateTime.MinValue;
                     
-                    faultEv.errors.Clear();
                     faultEv.errors.Clear();
                     gen5results.Faultevents.Add(faultEv);
                 }
@@ -799,9 +797,7 @@ namespace RalviRen.Services.Comms.ViewModels
                         Alarms.Add(new AlarmEvents { value = AlarmValues[i] + " ppm", time = DateTime.ParseExact(AlarmTimes[i], "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) });
 
                     }
-                    var ordRes = Alarms.OrderByDescending(x => x.time).ToList<AlarmEvents>();
-
-                    if (ordRes.Count > 0)
+                    if (Alarms.Count > 0)
                     {
                         AlarmsAvail = Visibility.Visible;
                         NoAlarms = Visibility.Collapsed;
@@ -825,7 +821,7 @@ namespace RalviRen.Services.Comms.ViewModels
         /// <summary>
         /// Holds the lowest battery reading as written by FindMinBatteryLev.
         /// </summary>
-        public string BatteryVoltageLocal
+        public string MinBatteryVoltage
         {
             get { return batteryVoltage; }
             set
@@ -883,7 +879,6 @@ namespace RalviRen.Services.Comms.ViewModels
             var reversed = bytearray.Reverse();
             var bits = new System.Collections.BitArray(reversed.ToArray());
 
-            var faultHex = "";
             var faultString = "";
             int number = 0;
 
@@ -892,10 +887,6 @@ namespace RalviRen.Services.Comms.ViewModels
                 foreach (bool value in bits)
                 {
                     var faultItem = new CurrentUnit.CurrentUnit.FaultItem();
-
-                    // The hex text is parsed back with base 16 below, so each code equals its bit
-                    // number.
-                    faultHex = number.ToString("X");
 
                     if (number < bits.Count)
                     {
@@ -910,7 +901,7 @@ namespace RalviRen.Services.Comms.ViewModels
                             if (value)
                             {
                                 faultItem.State = true;
-                                faultItem.code = Convert.ToInt32(faultHex, 16);
+                                faultItem.code = number;
                                 faultItem.stateColour = new SolidColorBrush(Colors.Red);
 
                                 // Bit 12 is never reported as a set fault.
