@@ -62,7 +62,7 @@ namespace UnitDisplay.ViewModels
                 // reset-active, alarm and fault commands below follow the same pattern, each with
                 // its own byte.
                 comms.CmdInProgress = false;
-                comms.SendCommand(new byte[] { 0x85 });
+                comms.SendCommand(new byte[] { Commands.ResetOpHours });
                 comms.CmdInProgress = true;
 
 
@@ -72,7 +72,7 @@ namespace UnitDisplay.ViewModels
             ResetActiveCmd = new DelegateCommand(() =>
             {
                 comms.CmdInProgress = false;
-                comms.SendCommand(new byte[] { 0x86 });
+                comms.SendCommand(new byte[] { Commands.ResetActivations });
                 comms.CmdInProgress = true;
 
             });
@@ -82,7 +82,7 @@ namespace UnitDisplay.ViewModels
             clrAlarmsCmd = new DelegateCommand(() =>
             {
                 comms.CmdInProgress = false;
-                comms.SendCommand(new byte[] { 0x87 });
+                comms.SendCommand(new byte[] { Commands.ClearAlarms });
                 comms.CmdInProgress = true;
 
             });
@@ -91,7 +91,7 @@ namespace UnitDisplay.ViewModels
             ClearFltsCmd = new DelegateCommand(() =>
             {
                 comms.CmdInProgress = false;
-                comms.SendCommand(new byte[] { 0x88 });
+                comms.SendCommand(new byte[] { Commands.ClearFaults });
                 comms.CmdInProgress = true;
 
             });
@@ -106,7 +106,7 @@ namespace UnitDisplay.ViewModels
                 // ones arrive.
                 ea.GetEvent<ClearDataEvent>().Publish();
                 ea.GetEvent<connectEvent>().Publish();
-                RaisePropertyChanged(".ctor");
+                RaisePropertyChanged();
             });
 
 
@@ -147,7 +147,7 @@ namespace UnitDisplay.ViewModels
             // Unlike the other device commands, this leaves CmdInProgress false while live data
             // runs; StopLiveBtn sets it back to true.
             comms.CmdInProgress = false;
-            comms.SendCommand(new byte[] { 0x83 });
+            comms.SendCommand(new byte[] { Commands.Startlive });
             LiveMode = true;
         }
 
@@ -156,7 +156,7 @@ namespace UnitDisplay.ViewModels
         private void StopLiveBtn()
         {
             comms.CmdInProgress = false;
-            comms.SendCommand(new byte[] { 0x83 });
+            comms.SendCommand(new byte[] { Commands.Startlive });
             LiveMode = false;
             comms.CmdInProgress = true;
         }
