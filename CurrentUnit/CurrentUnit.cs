@@ -548,15 +548,15 @@ namespace CurrentUnit
                 List<XmlAttribute> imagepath = supportedUnits.SupportedUnit.Where(a => a.Value.name_node.InnerText.Contains(unitType)).Select(b => b.Value.image_node).ToList();
                 if (currentUnit.image_node.InnerText.Length > 0)
                 {
-                    fileName = currentUnit.image_node.InnerText.ToString();
+                    fileName = currentUnit.image_node.InnerText;
                 }
 
-                string path = Directory.GetCurrentDirectory().ToString() + filepath;
+                string path = Directory.GetCurrentDirectory() + filepath;
 
                 string img = path + fileName + ".png";
                 if (File.Exists(img))
                 {
-                    uriSource = new Uri(Directory.GetCurrentDirectory().ToString() + filepath + fileName + ".png");
+                    uriSource = new Uri(Directory.GetCurrentDirectory() + filepath + fileName + ".png");
                     bitmap = new BitmapImage(uriSource);
                 }
                 else

@@ -105,11 +105,11 @@ namespace test
             try
             {
                 string binPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-                string filename = binPath + @"\LanguagePacks\";
-                string[] dirs = Directory.GetDirectories(filename);
+                string languagePacksPath = binPath + @"\LanguagePacks\";
+                string[] dirs = Directory.GetDirectories(languagePacksPath);
                 foreach (string dir in dirs)
                 {
-                    string folder = dir.Remove(0, filename.Length);
+                    string folder = dir.Remove(0, languagePacksPath.Length);
 
                     suupportedLanguages.Add(folder);
                 }

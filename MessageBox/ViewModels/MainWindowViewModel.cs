@@ -57,10 +57,8 @@ namespace MessageBox.ViewModels
             // text after a second pipe is dropped.
             if (msg.Contains("|"))
             {
-                string messageStr = msg.Split('|')[0];
-                string colourStr = msg.Split('|')[1];
-                Message = messageStr;
-                FontColour = colourStr;
+                Message = msg.Split('|')[0];
+                FontColour = msg.Split('|')[1];
                 // Only the coloured branch re-reads the timeout visibility. A plain message keeps
                 // the last shown state.
                 RaisePropertyChanged(nameof(ShowTimeout));

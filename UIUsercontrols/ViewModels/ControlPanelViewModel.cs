@@ -183,7 +183,7 @@ namespace UIUsercontrols.ViewModels
             ICommsService commsref,
                     IEventAggregator earef,
                                    ILanguageService langref,
-                                          ICurrentUser cuserref, IConfigDatabaseRepo cfgDatabasewreporef)
+                                          ICurrentUser cuserref, IConfigDatabaseRepo cfgDatabaseReporef)
         {
             Log = logref;
 
@@ -197,7 +197,7 @@ namespace UIUsercontrols.ViewModels
 
             cuserprop = cuser;
 
-            cfgdatabase = cfgDatabasewreporef;
+            cfgdatabase = cfgDatabaseReporef;
 
 
             saetTierChecked();
@@ -230,8 +230,6 @@ namespace UIUsercontrols.ViewModels
             {
                 Tier3visible = Visibility.Collapsed;
             }
-
-            string temp = cuser.Language;
 
             engBtn = new DelegateCommand(() => ea.GetEvent<OpenConfigWindowEvent>().Publish());
 

@@ -168,12 +168,9 @@ namespace UnitDisplay.ViewModels
         {
             get
             {
-                string unit;
                 // Takes the text after the first '[' in the first comma-separated field, so
                 // "X[AB,CD" gives "AB". A field without '[' throws IndexOutOfRangeException.
-                string[] words = cunit.CurrentUnitstr.Split(',');
-                unit = words[0].Split('[')[1];
-                return unit;
+                return cunit.CurrentUnitstr.Split(',')[0].Split('[')[1];
             }
         }
         public string ProductionDate

@@ -15,7 +15,6 @@ namespace UnitDisplay.Views
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string val = value as string;
             // This throws if Data is null, and a Data string of Width or more characters comes back
             // unchanged.
             return Data.PadRight(Width);

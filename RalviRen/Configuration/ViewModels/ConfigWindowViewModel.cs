@@ -277,7 +277,6 @@ namespace RalviRen.Configuration.ViewModels
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
-                    var fullPath = Path.GetFullPath(path);
                     if (!Directory.Exists(path))
                     {
                         throw new ApplicationException("Invalid directory");

@@ -38,7 +38,6 @@ namespace RalviRen.Services.xmlParser
 
         public List<string> LocateFiles()
         {
-            List<string> _list = new List<string>();
 
                 try
                 {
@@ -70,7 +69,6 @@ namespace RalviRen.Services.xmlParser
         {
             bool missing_data = true;
             Unit loaded_file = new Unit();
-            Unit.unitinfo unit_info = new Unit.unitinfo();
             Unit.memoryMap memMap = new Unit.memoryMap();
             
            
@@ -130,7 +128,6 @@ namespace RalviRen.Services.xmlParser
                                 XmlNode faultstore = childeeprom[1];
                                 XmlNode actstore = childeeprom[2];
                                 XmlNode selfteststore = childeeprom[3];
-                                List<XmlNode> nodeList = new List<XmlNode>();
                                 
                                 
 
@@ -210,7 +207,7 @@ namespace RalviRen.Services.xmlParser
                         ui.MemoryAddress = element.Attributes["MemoryAddress"].InnerXml;
                         ui.Name = element.Attributes["Name"].InnerXml;
                         ui.Typedata = element.Attributes["Type"].InnerXml;
-                        ui.size = (short)Convert.ToInt16(element.Attributes["Size"].InnerXml);
+                        ui.size = Convert.ToInt16(element.Attributes["Size"].InnerXml);
                         dataList.Add(ui);
                  }
                 }
