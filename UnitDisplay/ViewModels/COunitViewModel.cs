@@ -247,18 +247,18 @@ namespace UnitDisplay.ViewModels
                 // Inserts a decimal point after the first digit and drops the last character.
                 // "365" gives "3" + "." + "6" + "V" = "3.6V", and "3650" gives "3.65V". Text
                 // shorter than three characters gives "0" with no unit.
-                string tx = cunit.BatteryVoltage;
+                string voltage = cunit.BatteryVoltage;
 
-                if (tx.Length >= 3)
+                if (voltage.Length >= 3)
                 {
-                    tx = tx.Substring(0, 1) + "." + tx.Substring(1, tx.Length - 2) + "V";
+                    voltage = voltage.Substring(0, 1) + "." + voltage.Substring(1, voltage.Length - 2) + "V";
                 }
                 else
                 {
-                    tx = "0";
+                    voltage = "0";
                 }
 
-                return tx;
+                return voltage;
             }
         }
 

@@ -1,5 +1,5 @@
 /*
- * Test view model: on each DataUpdateEvent it sets testText to a fixed string and signals testy,
+ * Test view model: on each DataUpdateEvent it sets testText to a fixed string and signals Firmware,
  * so the view re-reads cu's smoke adaptor firmware.
  */
 using CurrentUnit;
@@ -14,7 +14,7 @@ namespace UnitDisplay.ViewModels
     public class testerViewModel : BindableBase
     {
 
-        private string temp = "www";
+        private string text = "www";
 
         public IEventAggregator ea;
         public ICurrentUnit cu;
@@ -22,8 +22,8 @@ namespace UnitDisplay.ViewModels
         /// <summary>
         /// Read live on each access, so it changes only when a notification is raised.
         /// </summary>
-        public string testy { get => cu.smokeAdaptor.Firmware; }
-        public string testText { get => temp; set => SetProperty(ref temp, value); }
+        public string Firmware { get => cu.smokeAdaptor.Firmware; }
+        public string testText { get => text; set => SetProperty(ref text, value); }
         public testerViewModel(ICurrentUnit curef, IEventAggregator earef)
         {
             cu = curef;
@@ -34,7 +34,7 @@ namespace UnitDisplay.ViewModels
         public void update()
         {
             testText = "rghf";
-            RaisePropertyChanged("testy"); 
+            RaisePropertyChanged("Firmware"); 
         }
     }
 }
