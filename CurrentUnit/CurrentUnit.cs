@@ -556,7 +556,7 @@ namespace CurrentUnit
                 string img = path + fileName + ".png";
                 if (File.Exists(img))
                 {
-                    uriSource = new Uri(Directory.GetCurrentDirectory() + filepath + fileName + ".png");
+                    uriSource = new Uri(img);
                     bitmap = new BitmapImage(uriSource);
                 }
                 else
