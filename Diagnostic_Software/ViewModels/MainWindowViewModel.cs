@@ -364,11 +364,11 @@ namespace Diagnostic_Software.ViewModels
                 var key = e.Key;
                 if (key != System.Windows.Input.Key.Space && key != System.Windows.Input.Key.Return)
                 {
-                    // the digit keys D0-D9 add their digit, not their key name
-                    barCode += key >= System.Windows.Input.Key.D0 && key <= System.Windows.Input.Key.D9 ? (key - System.Windows.Input.Key.D0).ToString() : key.ToString();
+                    barCode += key;
                 }
                 if (barCode.Length >= 16)
                 {
+                    barCode = barCode.Replace("D", "");
                     cu.BatchNo = barCode;
                     RaisePropertyChanged("BatchNo");
                     barCode = string.Empty;
